@@ -62,6 +62,7 @@ namespace PmmProductConfigurator
         public string SendCommandSerial(string command, SerialPort serialPort)
         {
             string mWithoutSpaces = string.Empty;
+            bool openedHere = false;
             try
             {
                 // The lock belongs to this instance, so another PmmConfig using the same
@@ -73,6 +74,7 @@ namespace PmmProductConfigurator
                     if (serialPort.IsOpen == false)
                     {
                         serialPort.Open();
+                        openedHere = true;
                         serialPort.Write(command);
                         // ReadLine blocks until the port's NewLine arrives or its ReadTimeout runs
                         // out; a timeout ends in the catch below and gives an empty string.
@@ -90,8 +92,11 @@ namespace PmmProductConfigurator
             }
             catch (Exception ex)
             {
-                // On failure after Open the Close call is skipped, so a port opened here can stay
-                // open.
+                // A port opened here is closed on failure too.
+                if (openedHere)
+                {
+                    serialPort.Close();
+                }
                 return string.Empty;
             }
 
@@ -246,10 +251,10 @@ namespace PmmProductConfigurator
             int[] decimalResult = new int[4];
             // The value must fit in 32 bits; above that PadLeft has no effect and these offsets
             // read the wrong bits.
-            decimalResult[3] = Convert.ToInt32(binaryString.Substring(24, 8), 2);
-            decimalResult[2] = Convert.ToInt32(binaryString.Substring(16, 8), 2);
-            decimalResult[1] = Convert.ToInt32(binaryString.Substring(8, 8), 2);
-            decimalResult[0] = Convert.ToInt32(binaryString.Substring(0, 8), 2);
+            decimalResult[0] = Convert.ToInt32(binaryString.Substring(24, 8), 2);
+            decimalResult[1] = Convert.ToInt32(binaryString.Substring(16, 8), 2);
+            decimalResult[2] = Convert.ToInt32(binaryString.Substring(8, 8), 2);
+            decimalResult[3] = Convert.ToInt32(binaryString.Substring(0, 8), 2);
 
             return decimalResult;
         }
@@ -280,21 +285,20 @@ namespace PmmProductConfigurator
         }
 
         /// <summary>
-        /// Splits into two 9-bit fields, not the 8-bit fields ConvertTwoInt8ToDecimal builds, so a
-        /// value from that method does not come back whole when its low byte has bit 7 set: 0x0180
-        /// gives [384,0].
+        /// Reverses ConvertTwoInt8ToDecimal: splits into two 8-bit fields, the low byte at index 0,
+        /// so 0x0180 gives [128,1].
         /// </summary>
         public int[] ConvertDecimalToTwoInt8(int decimalValue)
         {
             // Convert the decimal value to binary
-            string binaryString = Convert.ToString(decimalValue, 2).PadLeft(18, '0');
+            string binaryString = Convert.ToString(decimalValue, 2).PadLeft(16, '0');
 
-            // Split the binary string into two 9-bit integers
+            // Split the binary string into two 8-bit integers
             int[] result = new int[2];
-            // result[0] is the low nine bits and result[1] the next nine; bits above 18 give a
+            // result[0] is the low eight bits and result[1] the next eight; bits above 16 give a
             // longer string and shift both fields.
-            result[0] = Convert.ToInt32(binaryString.Substring(9, 9), 2);
-            result[1] = Convert.ToInt32(binaryString.Substring(0, 9), 2);
+            result[0] = Convert.ToInt32(binaryString.Substring(8, 8), 2);
+            result[1] = Convert.ToInt32(binaryString.Substring(0, 8), 2);
 
             return result;
         }
@@ -399,15 +403,14 @@ namespace PmmProductConfigurator
         {
 
             // The name includes the time only to the second, so a second call within the same
-            // second overwrites the earlier file.
-            string baseFilename = DateTime.Now.ToString("yyyyMMdd_HHmmss_Log");
+            // second adds its line to the earlier file.
+            string baseFilename = DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_Log";
             string filename = baseFilename + ".csv";
             string filePath = Path.Combine(directoryPath, filename);
 
 
-            // The StreamWriter(string) constructor replaces an existing file, so each call writes
-            // exactly one line.
-            using (StreamWriter writer = new StreamWriter(filePath))
+            // The file is appended to, so each call adds exactly one line.
+            using (StreamWriter writer = new StreamWriter(filePath, true))
             {
                 // Add the current timestamp as the first column
                 writer.Write(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ",");
@@ -440,8 +443,8 @@ namespace PmmProductConfigurator
         }
 
         /// <summary>
-        /// Inverse of ConvertUnixTimeToString; input must match "yyyy-MM-dd HH:mm:ss" exactly, or
-        /// -1 is returned.
+        /// Inverse of ConvertUnixTimeToString, reading the text as UTC; input must match
+        /// "yyyy-MM-dd HH:mm:ss" exactly, or -1 is returned.
         /// </summary>
         public long ConvertStringToUnixTime(string dateString)
         {
@@ -449,7 +452,7 @@ namespace PmmProductConfigurator
             try
             {
                 // Try to parse the string to a DateTime using the specified format
-                if (DateTimeOffset.TryParseExact(dateString, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
+                if (DateTimeOffset.TryParseExact(dateString, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out dateTime))
                 {
                     // Subtract the thirty-year offset
                     dateTime = dateTime.AddYears(-30);
