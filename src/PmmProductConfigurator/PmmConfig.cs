@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Net;
 using System.IO.Ports;
 using System.Globalization;
-using System.Text.Json.Serialization;
 
 namespace PmmProductConfigurator
 {
@@ -40,7 +39,6 @@ namespace PmmProductConfigurator
                 // Removes markup tags and all whitespace, so the caller gets the bare
                 // comma-separated reply.
                 mWithoutSpaces = Regex.Replace(response, @"<[^>]*>|[\r\n\s]+", "");
-                var arrs = mWithoutSpaces.Split(',');
             }
             catch (Exception ex)
             {
