@@ -314,17 +314,17 @@ namespace PmmProductConfigurator
                 string resultBinary = Convert.ToString(result, 2).PadLeft(32, '0');
 
                 // Convert the binary string to four integers
-                string hexStr1 = resultBinary.Substring(24, 8);
-                int result1 = Convert.ToInt32(hexStr1, 2);
+                string binaryStr1 = resultBinary.Substring(24, 8);
+                int result1 = Convert.ToInt32(binaryStr1, 2);
 
-                string hexStr2 = resultBinary.Substring(16, 8);
-                int result2 = Convert.ToInt32(hexStr2, 2);
+                string binaryStr2 = resultBinary.Substring(16, 8);
+                int result2 = Convert.ToInt32(binaryStr2, 2);
 
-                string hexStr3 = resultBinary.Substring(8, 8);
-                int result3 = Convert.ToInt32(hexStr3, 2);
+                string binaryStr3 = resultBinary.Substring(8, 8);
+                int result3 = Convert.ToInt32(binaryStr3, 2);
 
-                string hexStr4 = resultBinary.Substring(0, 8);
-                int result4 = Convert.ToInt32(hexStr4, 2);
+                string binaryStr4 = resultBinary.Substring(0, 8);
+                int result4 = Convert.ToInt32(binaryStr4, 2);
 
                 return (result1, result2, result3, result4);
             }
@@ -344,22 +344,22 @@ namespace PmmProductConfigurator
                 string resultBinary = Convert.ToString(result, 2).PadLeft(32, '0');
 
                 // Convert the binary string to four integers
-                string hexStr1 = resultBinary.Substring(24, 8);
-                int result1 = Convert.ToInt32(hexStr1, 2);
+                string binaryStr1 = resultBinary.Substring(24, 8);
+                int result1 = Convert.ToInt32(binaryStr1, 2);
                 // Hex digits come without padding or a prefix, so a byte of 5 gives "5" and 0x0A
                 // gives "a".
                 string hex1 = Convert.ToString(result1, 16);
 
-                string hexStr2 = resultBinary.Substring(16, 8);
-                int result2 = Convert.ToInt32(hexStr2, 2);
+                string binaryStr2 = resultBinary.Substring(16, 8);
+                int result2 = Convert.ToInt32(binaryStr2, 2);
                 string hex2 = Convert.ToString(result2, 16);
 
-                string hexStr3 = resultBinary.Substring(8, 8);
-                int result3 = Convert.ToInt32(hexStr3, 2);
+                string binaryStr3 = resultBinary.Substring(8, 8);
+                int result3 = Convert.ToInt32(binaryStr3, 2);
                 string hex3 = Convert.ToString(result3, 16);
 
-                string hexStr4 = resultBinary.Substring(0, 8);
-                int result4 = Convert.ToInt32(hexStr4, 2);
+                string binaryStr4 = resultBinary.Substring(0, 8);
+                int result4 = Convert.ToInt32(binaryStr4, 2);
                 string hex4 = Convert.ToString(result4, 16);
 
                 return (hex1, hex2, hex3, hex4);
