@@ -40,7 +40,7 @@ namespace PmmProductConfigurator
                 // comma-separated reply.
                 mWithoutSpaces = Regex.Replace(response, @"<[^>]*>|[\r\n\s]+", "");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any network or HTTP failure gives an empty string, so an empty result cannot be
                 // told apart from an empty reply.
@@ -88,7 +88,7 @@ namespace PmmProductConfigurator
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // A port opened here is closed on failure too.
                 if (openedHere)
@@ -328,7 +328,7 @@ namespace PmmProductConfigurator
 
                 return (result1, result2, result3, result4);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Negative input still parses, because Convert.ToString gives 32 two's-complement
                 // digits, so this catch is not reached by sign alone.
@@ -364,7 +364,7 @@ namespace PmmProductConfigurator
 
                 return (hex1, hex2, hex3, hex4);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return ("", "", "", "");
             }
@@ -390,7 +390,7 @@ namespace PmmProductConfigurator
                 }
                 return sb.ToString();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return "";
             }
@@ -431,7 +431,7 @@ namespace PmmProductConfigurator
                 dateTime = DateTimeOffset.FromUnixTimeSeconds(unixTime);
                 dateTime = dateTime.AddYears(30);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -461,7 +461,7 @@ namespace PmmProductConfigurator
                     return -1;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
