@@ -113,11 +113,9 @@ namespace PmmProductConfigurator
         /// <returns>The binary string representation of the input decimal value.</returns>
         public string ConvertDecimalToBool(int value)
         {
-            // Convert the value to a 16-digit binary string
-            string bit = Convert.ToString(value, 2).PadLeft(16, '0');
-            // Values above 65535 give more than 16 characters, and negative values give 32
-            // characters of two's complement.
-            return bit;
+            // Convert the value to a 16-digit binary string. Values above 65535 give more than 16
+            // characters, and negative values give 32 characters of two's complement.
+            return Convert.ToString(value, 2).PadLeft(16, '0');
         }
 
 
@@ -200,9 +198,7 @@ namespace PmmProductConfigurator
             string concatenatedBinary = binaryNum2 + binaryNum1;
 
             // Convert the concatenated binary representation to decimal
-            int decimalNumber = Convert.ToInt32(concatenatedBinary, 2);
-
-            return decimalNumber;
+            return Convert.ToInt32(concatenatedBinary, 2);
         }
 
 
